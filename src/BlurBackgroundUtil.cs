@@ -181,7 +181,7 @@ namespace com.torvinex.pangolin.View
 			camera.targetTexture = originalTargetTexture;
 			RenderTexture.active = originalActive;
 
-			renderTexture.Release();
+			RenderTexture.ReleaseTemporary(renderTexture);
 
             texture.name = "BlurBackground " + texture.width + "x" + texture.height;
             SA.Common.Util.Logger.InfoCh("blur", "Read texture", texture.width, "x", texture.height);
@@ -201,7 +201,7 @@ namespace com.torvinex.pangolin.View
 			RenderTexture.active = temporary;
 			Graphics.Blit(renderTexture, temporary, postEffect);
 
-			renderTexture.Release();
+			RenderTexture.ReleaseTemporary(renderTexture);
 
 			renderTexture = temporary;
 

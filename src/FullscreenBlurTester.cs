@@ -6,6 +6,7 @@ namespace com.torvinex.pangolin.View
 	public class FullscreenBlurTester : MonoBehaviour
 	{
 		private								RawImage rawImage;
+		private								Texture2D blurTexture;
 
 		[SerializeField][Range(1, 8)] private		int scaleDown = 1;
 		[SerializeField][Range(1, 8)] private		int finalScaleDown = 2;
@@ -35,7 +36,9 @@ namespace com.torvinex.pangolin.View
 				rawImage = GetComponent<RawImage>();
 			}
 
-			rawImage.texture = BlurBackgroundUtil.GetFullScreenBlurTexture(null, scaleDown, finalScaleDown, blurStrength, vertical, horizontal, greyscale);
+			// The texture of the last run is DontSave, so it is destroyed here or it leaks.
+			DestroyImmediate(blurTexture);
+			rawImage.texture = blurTexture = BlurBackgroundUtil.GetFullScreenBlurTexture(null, scaleDown, finalScaleDown, blurStrength, vertical, horizontal, greyscale);
 		}
 	} 
 }

@@ -39,15 +39,17 @@ public class BlurTests
 	}
 
 	[Fact]
-	public void ExplicitRootUIGivesBackTheCameraTargetAndActiveTexture()
+	public void ExplicitRootUIGivesBackTheCameraTargetActiveTextureAndTemporaries()
 	{
 		var target = camera.targetTexture = RenderTexture.GetTemporary(8, 8, 0, RenderTextureFormat.Default);
 		var active = RenderTexture.active = RenderTexture.GetTemporary(4, 4, 0, RenderTextureFormat.Default);
+		var temporariesInUse = RenderTexture.temporariesInUse;
 
 		BlurBackgroundUtil.GetFullScreenBlurTexture(rootUI);
 
 		Assert.Same(target, camera.targetTexture);
 		Assert.Same(active, RenderTexture.active);
+		Assert.Equal(temporariesInUse, RenderTexture.temporariesInUse);
 	}
 
 	[Theory]

@@ -65,8 +65,10 @@ namespace UnityEngine
 
 		public string name { get; set; }
 		public HideFlags hideFlags { get; set; }
+		private bool destroyed;
 
-		public static implicit operator bool(Object o) { return o is not null; }
+		public static implicit operator bool(Object o) { return o is not null && !o.destroyed; }
+		public static void DestroyImmediate(Object obj) { obj?.destroyed = true; }
 		public static T Instantiate<T>(T original) where T : Object { return (T)original.MemberwiseClone(); }
 		public static T FindObjectOfType<T>() where T : Object { return scene.OfType<T>().FirstOrDefault(); }
 	}
@@ -155,13 +157,16 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 
 		public RenderTextureFormat format { get; private set; }
+		// Stand-in only: textures taken from the temporary pool and not yet given back.
+		public static int temporariesInUse { get; private set; }
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
 		{
+			temporariesInUse++;
 			return new RenderTexture { width = width, height = height, format = format };
 		}
 
-		public void Release() { }
+		public static void ReleaseTemporary(RenderTexture temp) { temporariesInUse--; }
 	}
 
 	public class Material : Object
