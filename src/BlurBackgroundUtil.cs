@@ -195,9 +195,9 @@ namespace com.torvinex.pangolin.View
 		/// Each pass consumes its input texture and returns a new one at the requested size. It
 		/// also leaves the new texture active.
 		/// </summary>
-		private static RenderTexture ApplyEffect(int width, int height, RenderTextureFormat alphaRenderTextureFormat, RenderTexture renderTexture, Material postEffect)
+		private static RenderTexture ApplyEffect(int width, int height, RenderTextureFormat renderTextureFormat, RenderTexture renderTexture, Material postEffect)
 		{
-			var temporary = RenderTexture.GetTemporary(width, height, 0, alphaRenderTextureFormat);
+			var temporary = RenderTexture.GetTemporary(width, height, 0, renderTextureFormat);
 			RenderTexture.active = temporary;
 			Graphics.Blit(renderTexture, temporary, postEffect);
 
