@@ -203,9 +203,7 @@ namespace com.torvinex.pangolin.View
 
 			RenderTexture.ReleaseTemporary(renderTexture);
 
-			renderTexture = temporary;
-
-			return renderTexture;
+			return temporary;
 		}
     }
 }
